@@ -730,6 +730,7 @@ namespace TeamReview.UI
             set
             {
                 shellDTE = value;
+                shellDTE.Events.SolutionEvents.Opened += solutionEvents_Opened;
                 // With no solution object the setter stops before ReBind.
                 if (shellDTE.Solution == null)
                 {
