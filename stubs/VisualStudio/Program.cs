@@ -146,6 +146,8 @@ namespace DevEnv
                 this.documentTitle.Text = this.dte.ActiveDocument.FullName;
                 if (this.documentView.Text != text.Text)
                 {
+                    // Mono's text box fails to replace its text while a selection is set.
+                    this.documentView.Select(0, 0);
                     this.documentView.Text = text.Text;
                 }
 
