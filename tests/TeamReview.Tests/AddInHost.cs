@@ -41,6 +41,12 @@ namespace TeamReview.Tests
         public ToolStripComboBox Reviews => (ToolStripComboBox)Tool("cmbCodeReviews");
         public string Selection => ((TextDocument)Host.DTE.ActiveDocument.Object(string.Empty)).Selection.Text;
 
+        public static XElement WorkItem(XDocument data, int id) =>
+            data.Root.Elements("workitem").Single(w => (int)w.Attribute("id") == id);
+
+        public static XElement Field(XDocument data, int id, string name) =>
+            WorkItem(data, id).Elements("field").Single(f => (string)f.Attribute("name") == name);
+
         public T Find<T>(string name) where T : Control => (T)Window.Controls.Find(name, true).Single();
 
         public ToolStripItem Tool(string name) => Find<ToolStrip>("toolStrip1").Items[name];

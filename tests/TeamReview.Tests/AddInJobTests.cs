@@ -15,12 +15,6 @@ namespace TeamReview.Tests
     /// <summary>Jobs 4-14: the add-in in the Visual Studio stand-in, with a copy of the sample server.</summary>
     public class AddInJobTests
     {
-        private static XElement WorkItem(XDocument data, int id) =>
-            data.Root.Elements("workitem").Single(w => (int)w.Attribute("id") == id);
-
-        private static XElement Field(XDocument data, int id, string name) =>
-            WorkItem(data, id).Elements("field").Single(f => (string)f.Attribute("name") == name);
-
         [Fact]
         public void StartOpensTheReplayWindowInADockedFrame()
         {
@@ -135,7 +129,7 @@ namespace TeamReview.Tests
             using (var host = new AddInHost())
             {
                 XDocument data = XDocument.Load(host.ServerFile);
-                Field(data, 2, "System.Title").Value = "Renamed review";
+                AddInHost.Field(data, 2, "System.Title").Value = "Renamed review";
                 data.Save(host.ServerFile);
 
                 host.Tool("toolStripButtonRefresh").PerformClick();

@@ -8,14 +8,11 @@ namespace TeamReview.Tests
     /// <summary>The rules the add-in's jobs rest on, through the running add-in.</summary>
     public class AddInRuleTests
     {
-        private static XElement WorkItem(XDocument data, int id) =>
-            data.Root.Elements("workitem").Single(w => (int)w.Attribute("id") == id);
-
         [Fact]
         public void CodeWithCarriageReturnsIsFoundInTheFileAndSelectedAlone()
         {
-            using (var host = new AddInHost(data => WorkItem(data, 11).Elements("field")
-                .Single(f => (string)f.Attribute("name") == "System.Description").Value = "\r\n{\r\n            return Name;\r\n        }\r\n"))
+            using (var host = new AddInHost(data =>
+                AddInHost.Field(data, 11, "System.Description").Value = "\r\n{\r\n            return Name;\r\n        }\r\n"))
             {
                 host.SelectRow("12");
                 host.SelectRow("11");
@@ -31,7 +28,7 @@ namespace TeamReview.Tests
             using (var host = new AddInHost(data =>
             {
                 data.Descendants("field").Where(f => (string)f.Attribute("name") == "CodeReviewAddIn.CodePriority").Remove();
-                WorkItem(data, 1).Add(new XElement("related", new XAttribute("id", 2)));
+                AddInHost.WorkItem(data, 1).Add(new XElement("related", new XAttribute("id", 2)));
                 data.Root.Element("project").Elements("query").Last().Value =
                     "SELECT [System.Id] FROM WorkItems WHERE [System.WorkItemType] = 'Code Review Response' ORDER BY [System.Id] DESC";
             }))
