@@ -22,7 +22,7 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
 
         public event WorkItemsUpdateEventHandler AfterWorkItemsUpdated;
 
-        /// <summary>Checks in the pending changes: each is processed, then the associated work items are updated.</summary>
+        /// <summary>Raises a check-in's events in order: before its pending changes are processed, after its work items are updated.</summary>
         public void CheckIn()
         {
             if (this.BeforeCheckinPendingChange != null)
