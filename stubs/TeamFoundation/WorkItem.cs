@@ -40,7 +40,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
             this.Links = new LinkCollection(
                 element.Elements("related").Select(r => (Link)new RelatedLink((int)r.Attribute("id")))
-                    .Concat(element.Elements("hyperlink").Select(h => new Hyperlink((string)h.Attribute("location"))))
+                    .Concat(element.Elements("hyperlink").Select(h => new Hyperlink()))
                     .ToList());
         }
 
@@ -203,13 +203,6 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Client
 
     public class Hyperlink : Link
     {
-        public Hyperlink(string location)
-        {
-            this.Location = location;
-        }
-
-        public string Location { get; private set; }
-
         public override BaseLinkType BaseType
         {
             get { return BaseLinkType.Hyperlink; }

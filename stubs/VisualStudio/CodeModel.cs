@@ -19,8 +19,6 @@ namespace EnvDTE
 
     public class CodeElement
     {
-        public string Name { get; internal set; }
-
         public string FullName { get; internal set; }
 
         public CodeElements Children { get; internal set; }
@@ -83,7 +81,6 @@ namespace EnvDTE80
                     string fullName = parent == null ? name : parent + "." + name;
                     elements.Add(new CodeElement
                     {
-                        Name = name,
                         FullName = fullName,
                         Children = Elements(item, children, fullName),
                         StartPoint = new TextPoint { Line = lines.StartLinePosition.Line + 1 },

@@ -203,7 +203,6 @@ namespace EnvDTE
     public enum vsLinkedWindowType
     {
         vsLinkedWindowTypeDocked,
-        vsLinkedWindowTypeTabbed,
     }
 
     public enum vsWindowType
@@ -214,7 +213,6 @@ namespace EnvDTE
 
     public enum vsSaveChanges
     {
-        vsSaveChangesYes,
         vsSaveChangesNo,
     }
 }

@@ -5,14 +5,12 @@ namespace Extensibility
 
     public enum ext_ConnectMode
     {
-        ext_cm_AfterStartup,
         ext_cm_Startup,
     }
 
     public enum ext_DisconnectMode
     {
         ext_dm_HostShutdown,
-        ext_dm_UserClosed,
     }
 
     public interface IDTExtensibility2
