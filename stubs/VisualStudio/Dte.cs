@@ -188,10 +188,18 @@ namespace EnvDTE
             this.fileName = Path.GetFullPath(fileName);
         }
 
-        /// <summary>The item's code model, parsed from the file.</summary>
+        /// <summary>The item's code model, parsed from the file; null for a file that isn't C# code.</summary>
         public FileCodeModel FileCodeModel
         {
-            get { return this.fileCodeModel ?? (this.fileCodeModel = new EnvDTE80.FileCodeModel2(this, File.ReadAllText(this.fileName))); }
+            get
+            {
+                if (this.fileCodeModel == null && Path.GetExtension(this.fileName) == ".cs")
+                {
+                    this.fileCodeModel = new EnvDTE80.FileCodeModel2(this, File.ReadAllText(this.fileName));
+                }
+
+                return this.fileCodeModel;
+            }
         }
 
         public string get_FileNames(short index)

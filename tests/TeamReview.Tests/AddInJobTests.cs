@@ -63,6 +63,8 @@ namespace TeamReview.Tests
                 host.Queries.SelectedIndex = 1;
                 Assert.Equal("No work items returned by the query 'Open Bugs'.", host.Label.Text);
                 Assert.Equal(Color.Red, host.Label.ForeColor);
+                Assert.Empty(host.Items(host.Reviews));
+                Assert.False(host.Grid.Visible);
 
                 host.Queries.SelectedIndex = 0;
                 host.Reviews.SelectedIndex = 1;
@@ -106,6 +108,15 @@ namespace TeamReview.Tests
                 host.SelectRow("15");
                 Assert.Equal("Review item '...m the project since the review' was not found.", host.Label.Text);
                 Assert.Equal(Color.Red, host.Label.ForeColor);
+            }
+
+            string config = TestFolder.Create();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", config);
+            using (var host = new AddInHost(data => AddInHost.Field(data, 15, "CodeReviewAddIn.CodeFile").Value = "README.md"))
+            {
+                host.SelectRow("15");
+                Assert.EndsWith("README.md", host.Host.DTE.ActiveDocument.FullName);
+                Assert.DoesNotContain("NullReferenceException", File.ReadAllText(Path.Combine(config, "Microsoft", "MSEnvShared", "Addins", "TeamReview.log")));
             }
         }
 
@@ -198,6 +209,10 @@ namespace TeamReview.Tests
                 Assert.Equal(0, host.Grid.Rows.Count);
                 Assert.False(host.Tool("toolStripButtonOpenWorkItem").Enabled);
                 Assert.Equal("Code Review Replay", host.Window.Text);
+
+                host.Host.TeamExplorer.ActiveProjectContext = context;
+                host.SelectRow("12");
+                Assert.Equal("Review Item found by Code Member name. Exact code found within the Code Member body.", host.Label.Text);
             }
         }
 
@@ -208,6 +223,8 @@ namespace TeamReview.Tests
             {
                 host.SelectRow("12");
                 Assert.Null(host.Host.DTE.ActiveDocument);
+                host.Tool("toolStripButtonOpenWorkItem").PerformClick();
+                Assert.Contains(Application.OpenForms.Cast<Form>(), f => f.Text == "Code Review 1: Review the binding items and the replay links");
 
                 host.Host.DTE.Solution.Open(AddInHost.Solution);
                 Assert.Equal("To replay a code review:- Select a query and code review above.", host.Label.Text);
@@ -215,6 +232,11 @@ namespace TeamReview.Tests
                 host.SelectRow("11");
                 Assert.Equal("Review Item found by original line numbers", host.Label.Text);
                 Assert.Equal("return Name;", host.Selection);
+
+                host.Host.DTE.Solution.Open(AddInHost.Solution);
+                host.SelectRow("13");
+                host.Raise("OnCellDoubleClick", new DataGridViewCellEventArgs(0, 2));
+                Assert.Single(Application.OpenForms.Cast<Form>(), f => f.Text.StartsWith("Code Review Response 13:"));
             }
         }
 

@@ -50,6 +50,11 @@ namespace TeamReview.Replay
             TextSelection textSelection = textDocument.Selection;
             Document document = applicationObject.ActiveDocument;
             FileCodeModel2 fileCodeModel = ((DTE2)((DTE2)applicationObject.Application).DTE).ActiveDocument.ProjectItem.FileCodeModel as FileCodeModel2;
+            // A document without a code model has no member to find.
+            if (fileCodeModel == null)
+            {
+                return receipt;
+            }
 
             CodeElement element = this.FindElement(fileCodeModel.CodeElements, codeMemberName);
             if (element != null)

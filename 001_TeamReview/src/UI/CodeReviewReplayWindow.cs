@@ -65,6 +65,13 @@ namespace TeamReview.UI
                 !string.IsNullOrEmpty(TFSService.TeamFoundationServerExt.ActiveProjectContext.DomainName))
             {
                 ReBind();
+                // TeamFoundationDisconnect detaches the selection handler, so it is attached again
+                // here, once the Shell is set.
+                if (shellDTE != null)
+                {
+                    resultGrid.SelectionChanged -= _resultGrid_SelectionChanged;
+                    resultGrid.SelectionChanged += _resultGrid_SelectionChanged;
+                }
                 return;
             }
             // lost connection to server
@@ -81,7 +88,9 @@ namespace TeamReview.UI
 
             if (TFSService.VersionControlServer != null)
             {
+                TFSService.VersionControlServer.BeforeCheckinPendingChange -= VersionControlServer_BeforeCheckinPendingChange;
                 TFSService.VersionControlServer.BeforeCheckinPendingChange += VersionControlServer_BeforeCheckinPendingChange;
+                TFSService.VersionControlServer.AfterWorkItemsUpdated -= VersionControlServer_AfterWorkItemsUpdated;
                 TFSService.VersionControlServer.AfterWorkItemsUpdated += VersionControlServer_AfterWorkItemsUpdated;
             }
         }
@@ -106,9 +115,13 @@ namespace TeamReview.UI
         {
             // The grid events are attached only here, after the Shell has been set. Binding done
             // earlier, such as in the constructor, therefore never starts a replay while shellDTE
-            // is still unset.
+            // is still unset. Removing before adding leaves one subscription each, however many
+            // times a solution is opened.
+            resultGrid.CellDoubleClick -= _resultGrid_CellDoubleClick;
             resultGrid.CellDoubleClick += _resultGrid_CellDoubleClick;
+            resultGrid.SelectionChanged -= _resultGrid_SelectionChanged;
             resultGrid.SelectionChanged += _resultGrid_SelectionChanged;
+            resultGrid.ColumnHeaderMouseClick -= _resultGrid_ColumnHeaderMouseClick;
             resultGrid.ColumnHeaderMouseClick += _resultGrid_ColumnHeaderMouseClick;
         }
 
@@ -355,8 +368,12 @@ namespace TeamReview.UI
             }
             else
             {
+                // BindResultGrid clears the label, so the message BindCodeReviews gave is put back.
+                string message = label1.Text;
+                Color messageColor = label1.ForeColor;
                 BindOpenButton();
                 BindResultGrid();
+                BindLabel(message, messageColor);
             }
         }
 
@@ -467,6 +484,8 @@ namespace TeamReview.UI
             BindingList<BindingItemCodeReview> itemList = TFSService.GetAvailableQueryWorkItems(queryGuid);
             if (itemList.Count <= 0)
             {
+                // The previous query's reviews are unbound, so none of them stays listed.
+                cmbCodeReviews.ComboBox.DataSource = null;
                 BindLabel(string.Format("No work items returned by the query '{0}'.", cmbQueries.SelectedItem), Color.Red);
                 return;
             }
@@ -509,6 +528,12 @@ namespace TeamReview.UI
 
         private void ShowWorkItem(int id)
         {
+            // Without an open solution the document service has not been looked up yet.
+            if (documentService == null)
+            {
+                SetTfsServer();
+            }
+
             // The document is requested with this window as owner. The finally block releases it
             // even if ShowWorkItem throws.
             IWorkItemDocument workItemDocument = documentService.GetWorkItem(TFSService.TeamFoundationServer, id, this);
