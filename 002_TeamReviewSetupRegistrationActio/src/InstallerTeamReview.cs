@@ -68,7 +68,8 @@ namespace TeamReview.SetupRegistrationAction
                 string addinDirPath = AddinFolderPath();               
                 var addinDir = new DirectoryInfo(addinDirPath);
 
-                DirectorySecurity dirSecurity = Directory.GetAccessControl(addinDirPath);
+                // A folder that doesn't exist yet has no access control to read; it starts from an empty one.
+                DirectorySecurity dirSecurity = addinDir.Exists ? Directory.GetAccessControl(addinDirPath) : new DirectorySecurity();
                 FileSystemAccessRule dirRule = new FileSystemAccessRule("BUILTIN\\Users", FileSystemRights.FullControl,
                                                                         InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.InheritOnly,
                                                                         AccessControlType.Allow);
