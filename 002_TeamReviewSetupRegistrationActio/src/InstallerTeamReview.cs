@@ -131,9 +131,9 @@ namespace TeamReview.SetupRegistrationAction
                 var addinDir = new DirectoryInfo(addinDirPath);
                 if (addinDir.Exists)
                 {
-                    string pafPath = Path.Combine(addinDirPath, DestAddinName);
+                    string addinDestinationFile = Path.Combine(addinDirPath, DestAddinName);
                     
-                    File.Delete(pafPath);
+                    File.Delete(addinDestinationFile);
                     File.Delete(Path.Combine(addinDirPath, "TeamReview.config"));
                     File.Delete(Path.Combine(addinDirPath, "TeamReview.log"));
                 }

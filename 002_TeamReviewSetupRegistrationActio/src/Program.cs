@@ -17,10 +17,10 @@ namespace TeamReview.SetupRegistrationAction
         [STAThread]
 		private static void Main()
         {
-			Computer My = new Microsoft.VisualBasic.Devices.Computer();
+			Computer computer = new Microsoft.VisualBasic.Devices.Computer();
 			string CommandLine = Environment.CommandLine.Trim();
-			Assembly ME = Assembly.GetExecutingAssembly();
-			string SD = My.FileSystem.SpecialDirectories.Desktop;
+			Assembly executingAssembly = Assembly.GetExecutingAssembly();
+			string addinFile = computer.FileSystem.SpecialDirectories.Desktop;
 			FileInfo fi;
 			DirectoryInfo di;
 			XmlDocument xmlDoc = new XmlDocument();
@@ -28,18 +28,18 @@ namespace TeamReview.SetupRegistrationAction
 			// the add-in name is the last argument on the command line
 			CommandLine = CommandLine.Substring(CommandLine.LastIndexOf(" ") + 1).Trim();
 			// now determine where the destination of the add in installation is
-			sAddInFolder = Path.Combine(My.FileSystem.SpecialDirectories.MyDocuments,
+			sAddInFolder = Path.Combine(computer.FileSystem.SpecialDirectories.MyDocuments,
                 "Visual Studio 2008\\Addins");
 			di = new DirectoryInfo(sAddInFolder);
 			if (!di.Exists ){
 				// Create also makes any missing parent folders.
 				di.Create();
 			}
-            string dllfile = Path.Combine(Path.GetDirectoryName(ME.Location),
+            string dllfile = Path.Combine(Path.GetDirectoryName(executingAssembly.Location),
                 CommandLine+".DLL");
-			// SD is reused here, so the Desktop path read earlier is discarded.
-			SD = Path.Combine( Path.GetDirectoryName(ME.Location), CommandLine + ".Addin");
-			fi = new FileInfo(SD);
+			// The Desktop path read into addinFile earlier is discarded here.
+			addinFile = Path.Combine( Path.GetDirectoryName(executingAssembly.Location), CommandLine + ".Addin");
+			fi = new FileInfo(addinFile);
 			// main file for the .addin:
 			if (fi.Exists) {
 				try {
@@ -65,10 +65,10 @@ namespace TeamReview.SetupRegistrationAction
 					// Save Update:
 					xmlDoc.Save(fi.FullName);
                     // Now copy the updated file into the Addins folder:
-                    string cc = Path.Combine(sAddInFolder, CommandLine + ".Addin");
-                    // cc is already a rooted path, so combining it with the folder again yields cc
-                    // unchanged.
-                    fi.CopyTo(Path.Combine(sAddInFolder,cc),true);
+                    string addinDestinationFile = Path.Combine(sAddInFolder, CommandLine + ".Addin");
+                    // addinDestinationFile is already a rooted path, so combining it with the folder
+                    // again yields it unchanged.
+                    fi.CopyTo(Path.Combine(sAddInFolder,addinDestinationFile),true);
 				} catch (Exception ex) {
 					// This wraps every failure, including the missing Assembly element thrown
 					// above, so that message appears nested inside this one.
@@ -77,7 +77,7 @@ namespace TeamReview.SetupRegistrationAction
 						 + ". Installation will be aborted or not complete.");
 				}
 			} else {
-				throw new Exception("File '" + SD + "' is not found. Installation will be aborted or not complete.");
+				throw new Exception("File '" + addinFile + "' is not found. Installation will be aborted or not complete.");
 			}
 		}
     }

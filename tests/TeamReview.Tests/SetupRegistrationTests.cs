@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TeamReview.Tests
 {
-    /// <summary>Job 1: the setup program registers the add-in's manifest, run as a user runs it.</summary>
+    /// <summary>The setup program registers the add-in's manifest, run as a user runs it.</summary>
     public class SetupRegistrationTests
     {
         private static string CopyOutput(string folder)

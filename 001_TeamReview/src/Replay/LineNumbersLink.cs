@@ -17,20 +17,20 @@ namespace TeamReview.Replay
 			var answer = new ReplayReceipt();
 			var file = this.AbsoluteCodeFilePath(workItem);
 			var description = workItem.Fields["System.Description"].Value;
-			var t0 = workItem.Fields["CodeReviewAddIn.CodeStartLine"].Value;
-			var t1 = workItem.Fields["CodeReviewAddIn.CodeEndLine"].Value;
+			var startLineValue = workItem.Fields["CodeReviewAddIn.CodeStartLine"].Value;
+			var endLineValue = workItem.Fields["CodeReviewAddIn.CodeEndLine"].Value;
             // Any missing file or field leaves the receipt empty, with no selection.
             if (string.IsNullOrEmpty(file) || !System.IO.File.Exists(file)
-				|| description == null || t0 == null || t1 == null) return answer;
-			string description2 = description.ToString();
-			string startLineText = t0.ToString();
-			string endLineText = t1.ToString();
+				|| description == null || startLineValue == null || endLineValue == null) return answer;
+			string descriptionText = description.ToString();
+			string startLineText = startLineValue.ToString();
+			string endLineText = endLineValue.ToString();
 
-			int i0; 
+			int startLine; 
 			// Both line fields must parse as integers; otherwise nothing is opened.
-			if (string.IsNullOrEmpty(startLineText) || !int.TryParse(startLineText, out i0)) return answer;
-			int i1;
-			if (string.IsNullOrEmpty(endLineText) || !int.TryParse(endLineText, out i1)) return answer;
+			if (string.IsNullOrEmpty(startLineText) || !int.TryParse(startLineText, out startLine)) return answer;
+			int endLine;
+			if (string.IsNullOrEmpty(endLineText) || !int.TryParse(endLineText, out endLine)) return answer;
 
 			// Open the file and position the cursor where we want it
 			var doc = applicationObject.Documents.Open(file);
@@ -38,13 +38,13 @@ namespace TeamReview.Replay
 			TextDocument textdoc = (TextDocument)doc.Object(string.Empty);
 			// An end line past the last line of the file means the stored numbers no longer fit,
 			// so no selection is made.
-			if (textdoc == null || textdoc.Selection == null || i1 > textdoc.EndPoint.Line) return answer;
-			textdoc.Selection.GotoLine(i0);
+			if (textdoc == null || textdoc.Selection == null || endLine > textdoc.EndPoint.Line) return answer;
+			textdoc.Selection.GotoLine(startLine);
 			EditPoint start = textdoc.CreateEditPoint(textdoc.Selection.ActivePoint);
-			textdoc.Selection.GotoLine(i1, true);
+			textdoc.Selection.GotoLine(endLine, true);
 			EditPoint end = textdoc.CreateEditPoint(textdoc.Selection.ActivePoint);
 			// Reselect from the saved start point to the saved end point so one range covers lines
-			// i0 through i1.
+			// startLine through endLine.
 			textdoc.Selection.MoveToPoint(start);
 			textdoc.Selection.MoveToPoint(end, true);
 
@@ -52,7 +52,7 @@ namespace TeamReview.Replay
 			// Return the result as a selection
 			answer.Selection = textdoc.Selection;
 
-            FindCodeSnippet(answer, description2, "Review Item found by original line numbers");
+            FindCodeSnippet(answer, descriptionText, "Review Item found by original line numbers");
             HighlightCodeSnippet(answer);
 			return answer;
 		}

@@ -619,12 +619,12 @@ namespace TeamReview.UI
 
             // The select list follows the order of gridColumnMappings. SetGridColumnInfo relies on
             // this when it pairs grid column i with mapping i.
-            var links = new string[gridColumnMappings.Count];
+            var fieldNames = new string[gridColumnMappings.Count];
             for (int index = 0; index < gridColumnMappings.Count; index++)
             {
-                links[index] = gridColumnMappings[index].Field;
+                fieldNames[index] = gridColumnMappings[index].Field;
             }
-            string strFieldList = FormatFieldsList(links);
+            string strFieldList = FormatFieldsList(fieldNames);
 
             // Selects the mapped fields for the collected ids, keeping only Code Review Response
             // items in creation order. For ids "7,15,12" the list order does not matter, because
