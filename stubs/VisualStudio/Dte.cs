@@ -38,16 +38,6 @@ namespace EnvDTE
 
         public Events Events { get; private set; }
 
-        public DTE Application
-        {
-            get { return (DTE)this; }
-        }
-
-        public DTE DTE
-        {
-            get { return (DTE)this; }
-        }
-
         /// <summary>Opens a file (relative paths from the solution's folder) as the active document.</summary>
         public void ExecuteCommand(string commandName, string commandArgs = "")
         {
@@ -74,13 +64,6 @@ namespace EnvDTE
         internal void OnChanged()
         {
             this.Changed?.Invoke();
-        }
-    }
-
-    public class DTE : _DTE
-    {
-        internal DTE()
-        {
         }
     }
 
@@ -227,7 +210,7 @@ namespace EnvDTE
 
 namespace EnvDTE80
 {
-    public class DTE2 : EnvDTE.DTE
+    public class DTE2 : EnvDTE._DTE
     {
         internal DTE2()
         {

@@ -49,7 +49,7 @@ namespace TeamReview.Replay
             TextDocument textDocument = (TextDocument)applicationObject.ActiveDocument.Object(string.Empty);
             TextSelection textSelection = textDocument.Selection;
             Document document = applicationObject.ActiveDocument;
-            FileCodeModel2 fileCodeModel = ((DTE2)((DTE2)applicationObject.Application).DTE).ActiveDocument.ProjectItem.FileCodeModel as FileCodeModel2;
+            FileCodeModel2 fileCodeModel = document.ProjectItem.FileCodeModel as FileCodeModel2;
             // A document without a code model has no member to find.
             if (fileCodeModel == null)
             {
